@@ -176,11 +176,6 @@ namespace KNmContiWCFServer
         {
             return new DataContractSerializer(type, name, ns, new List<Type>(knownTypes) { typeof(object[]) });
         }
-
-        public override XmlObjectSerializer CreateSerializer(Type type, XmlDictionaryString name, XmlDictionaryString ns, IList<Type> knownTypes)
-        {
-            return new DataContractSerializer(type, name, ns, new List<Type>(knownTypes) { typeof(object[]) });
-        }
     }
 
     // Mono's fault replies carry no RelatesTo header: it is set from the request's MessageId.
