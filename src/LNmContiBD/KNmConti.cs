@@ -277,13 +277,13 @@ namespace KNmContiBD
             {
                 p_data_out = 0;
                 p_txtError =  ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

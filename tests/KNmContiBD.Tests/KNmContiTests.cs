@@ -43,6 +43,10 @@ namespace KNmContiBD.Tests
             using KNmConti conti = Connect(server);
             Assert.Equal(1, conti.ProgramLogin(new object[] { "" }, out _, out string error));
             Assert.Equal("Usuario vacío", error);
+            using KNmConti unreachable = new KNmConti();
+            unreachable.Set_Appserver("localhost", "1");
+            Assert.Equal(1, unreachable.ProgramLogin(new object[] { "admin", "clave" }, out _, out error));
+            Assert.Contains("localhost:1", error);
         }
 
         [Fact]
