@@ -17,13 +17,13 @@ namespace KNmContiBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
     
         private  void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -31,8 +31,8 @@ namespace KNmContiBD
         }
         public void Set_Appserver(String valueA, String valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             com = new ServiceWrapper<IKNmContiWCF>(valueA, valueB).Channel;
         }
        
@@ -255,7 +255,7 @@ namespace KNmContiBD
 
         #endregion
 
-        #region
+        #region IKNmConti members
 
         
         public Int32 ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError)
