@@ -398,12 +398,10 @@ namespace KNmContiBD
         }
         public int GenerarRMT(object pDataIN)
         {
-            int iRes = 0;
             try
             {
                 object[] pDataIn = (object[])pDataIN;
-                iRes = com.GenerarRMT(pDataIn);
-                return iRes;
+                return com.GenerarRMT(pDataIn);
             }
             catch (System.ServiceModel.FaultException exWCF)
             {
@@ -487,12 +485,11 @@ namespace KNmContiBD
         }
         public Int32 Procedimientos(Object pDataIn, out Object pDataOut, out String pStError)
         {
-            Int32 iRes = 0;
             try
             {
                 object[] pDataIN = (object[])pDataIn;
                 object[] pDataOUT;
-                iRes = com.Procedimientos(pDataIN, out pDataOUT, out pStError);
+                Int32 iRes = com.Procedimientos(pDataIN, out pDataOUT, out pStError);
                     pDataOut = pDataOUT;
                     return iRes;
             }
